@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Dial.PlugInComponents.Model;
 using Dial.PlugIns.Models;
 using Structure;
+using Article = Dial.PlugInComponents.Model.Article;
 
 namespace Dial.PlugIns.Standard.Offline.Abstractions;
 

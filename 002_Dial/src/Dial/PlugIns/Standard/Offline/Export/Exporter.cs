@@ -66,7 +66,7 @@ namespace Dial.PlugIns.Standard.Offline.Export
                             // SingleCoreMode scope.
                             using (new Structure.ProcessManagement.SingleCoreMode())
                             {
-                                var dba = _databaseAccess.GetDba(article.Database.Label);
+                                var dba = _databaseAccess.GetDba(article.Database.InternalName);
                                 if (dba == null)
                                 {
                                     _logger.Error("Cannot get dba");
@@ -148,7 +148,7 @@ namespace Dial.PlugIns.Standard.Offline.Export
 
             using (new WaitCursor())
             {
-                var dba = _databaseAccess.GetDba(article.Database.Label);
+                var dba = _databaseAccess.GetDba(article.Database.InternalName);
                 if (dba == null)
                 {
                     _logger.Error("Cannot get dba");

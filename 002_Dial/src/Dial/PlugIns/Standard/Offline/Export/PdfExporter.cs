@@ -49,7 +49,7 @@ internal class PdfExporter
                 return;
             }
 
-            var dba = _databaseAccess.GetDba(article.Database.Label);
+            var dba = _databaseAccess.GetDba(article.Database.InternalName);
             if (dba == null)
             {
                 _logger.Error("Cannot get dba");

@@ -195,7 +195,7 @@ namespace Dial.PlugIns.Standard.Offline.Updater;
                 EnableRaisingEvents = true
             };
 
-            processStart.Exited += (_, _) => { File.Delete(xmlFilename); };
+            processStart.Exited += (_, _) => { System.IO.File.Delete(xmlFilename); };
 
             processStart.Start();
         }

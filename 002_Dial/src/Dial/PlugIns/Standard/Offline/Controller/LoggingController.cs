@@ -1,10 +1,10 @@
 using System.IO;
-using Landeno.Infrastructure.Logging;
-using Landeno.Infrastructure.Logging.Impl;
-using Landeno.Infrastructure.Logging.RemoteLogging;
-using Landeno.PlugIns.Standard.Offline.Abstractions.Controller;
+using Dial.Infrastructure.Logging;
+using Dial.Infrastructure.Logging.Impl;
+using Dial.Infrastructure.Logging.RemoteLogging;
+using Dial.PlugIns.Standard.Offline.Abstractions.Controller;
 
-namespace Landeno.PlugIns.Standard.Offline.Controller;
+namespace Dial.PlugIns.Standard.Offline.Controller;
 
 public class LoggingController : ILoggingController
 {
@@ -28,7 +28,7 @@ public class LoggingController : ILoggingController
     }
 
     public ApiLoggerFactory? ApiLoggerFactory { get; set; }
-    public Landeno.Infrastructure.Logging.ILoggerFactory Factory { get; set; } = new DevNullLoggerFactory();
+    public Dial.Infrastructure.Logging.ILoggerFactory Factory { get; set; } = new DevNullLoggerFactory();
 
     /// <summary>
     /// Replaces Factory: the file still receives Warning and above, while the remote API receives

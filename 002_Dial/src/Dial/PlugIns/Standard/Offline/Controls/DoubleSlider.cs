@@ -1,10 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
-using Landeno.PlugIns.Standard.Offline.Abstractions;
-using Landeno.PlugIns.Standard.Offline.Services;
+using Dial.PlugIns.Standard.Offline.Abstractions;
+using Dial.PlugIns.Standard.Offline.Services;
 using Control = System.Windows.Controls.Control;
 
-namespace Landeno.PlugIns.Standard.Offline.Controls;
+namespace Dial.PlugIns.Standard.Offline.Controls;
 
 /// <summary>
 /// Two-handle slider whose template must supply Slider parts named LowerSlider and UpperSlider. It

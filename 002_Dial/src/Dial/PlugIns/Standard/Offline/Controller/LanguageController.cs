@@ -1,8 +1,8 @@
 using System.Globalization;
 using System.Threading;
-using Landeno.PlugIns.Standard.Offline.Abstractions.Controller;
+using Dial.PlugIns.Standard.Offline.Abstractions.Controller;
 
-namespace Landeno.PlugIns.Standard.Offline.Controller;
+namespace Dial.PlugIns.Standard.Offline.Controller;
 
 public class LanguageController : ILanguageController
 {

@@ -1,9 +1,9 @@
-using Landeno.Css.Api.Client.PlugIns;
-using Landeno.Css.Api.Client.PlugIns.Enums;
-using Landeno.PlugIns.Standard.Offline.Abstractions.Controller;
-using Landeno.PlugInComponents.Model;
+using Dial.Css.Api.Client.PlugIns;
+using Dial.Css.Api.Client.PlugIns.Enums;
+using Dial.PlugIns.Standard.Offline.Abstractions.Controller;
+using Dial.PlugInComponents.Model;
 
-namespace Landeno.PlugIns.Standard.Offline.Controller;
+namespace Dial.PlugIns.Standard.Offline.Controller;
 
 public class StatisticsController : IStatisticsController
 {

@@ -1,0 +1,12 @@
+namespace Dial.PlugIns.Standard.Offline.View;
+
+/// <summary>
+/// Interaction logic for MainWindow.xaml
+/// </summary>
+public partial class MainWindow
+{
+    public MainWindow()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,32 @@
+using System.Windows.Input;
+
+namespace Dial.PlugIns.Standard.Offline.ViewModel;
+
+/// <summary>
+/// Command that runs the given action with the command parameter. It can always execute.
+/// </summary>
+public class RelayCommand : ICommand
+{
+    private readonly Action<object> _execute;
+
+    public RelayCommand(Action<object> execute)
+    {
+        _execute = execute;
+    }
+
+    public event EventHandler CanExecuteChanged
+    {
+        add { }
+        remove { }
+    }
+
+    public bool CanExecute(object parameter)
+    {
+        return true;
+    }
+
+    public void Execute(object parameter)
+    {
+        _execute(parameter);
+    }
+}
