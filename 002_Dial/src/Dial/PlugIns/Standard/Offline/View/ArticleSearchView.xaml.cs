@@ -1,0 +1,25 @@
+using System.Windows.Controls;
+using Dial.PlugIns.Standard.Offline.ViewModel;
+
+namespace Dial.PlugIns.Standard.Offline.View
+{
+    /// <summary>
+    /// Interaction logic for ArticleSearchView.xaml
+    /// </summary>
+    public partial class ArticleSearchView : UserControl
+    {
+        public ArticleSearchView()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Re-sorts the list with the newly selected sort definition. The two-way binding has
+        /// already written SelectedSortDefinition when this event is raised.
+        /// </summary>
+        private void SortComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            (DataContext as ArticleSearchViewModel)?.SortArticleListCommand?.Execute(null);
+        }
+    }
+}
