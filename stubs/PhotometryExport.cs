@@ -28,14 +28,10 @@ namespace Dial.PhotometryExport.Gui
 
         public bool? ShowDialog()
         {
-            using var dialog = new System.Windows.Forms.FolderBrowserDialog { SelectedPath = ExportPath };
-            if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
-            {
-                return false;
-            }
-
+            var dialog = new Ookii.Dialogs.Wpf.VistaFolderBrowserDialog { SelectedPath = ExportPath };
+            var chosen = dialog.ShowDialog();
             ExportPath = dialog.SelectedPath;
-            return true;
+            return chosen;
         }
     }
 }

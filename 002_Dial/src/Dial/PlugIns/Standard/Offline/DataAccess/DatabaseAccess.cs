@@ -187,6 +187,7 @@ namespace Dial.PlugIns.Standard.Offline.DataAccess
             // name.
             using var mutex = new Mutex(false, "LoadProducts");
             var mutexAcquired = false;
+            var allLoaded = false;
 
             try
             {
@@ -195,7 +196,7 @@ namespace Dial.PlugIns.Standard.Offline.DataAccess
                 mutexAcquired = mutex.WaitOne();
                 Articles.AddRange(articleStructureGenerator.Articles.Values);
                 MergeRegions(articleStructureGenerator.Regions);
-                _nrLoadedDatabases++;
+                allLoaded = ++_nrLoadedDatabases == _nrDatabases;
             }
             catch (Exception e)
             {
@@ -211,7 +212,7 @@ namespace Dial.PlugIns.Standard.Offline.DataAccess
 
             // If any database fails to load, the count never reaches the total. ArticlesRead then
             // never fires and IsBusy stays true.
-            if (_nrLoadedDatabases == _nrDatabases)
+            if (allLoaded)
             {
                 var dataCorrector = new DataCorrector();
                 dataCorrector.CorrectArticleInfos(Articles);
