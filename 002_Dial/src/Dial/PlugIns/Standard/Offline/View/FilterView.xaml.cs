@@ -1,5 +1,9 @@
 using System;
+using System.Linq;
+using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
 using Dial.PlugIns.Standard.Offline.Controls;
 
 namespace Dial.PlugIns.Standard.Offline.View
@@ -31,6 +35,35 @@ namespace Dial.PlugIns.Standard.Offline.View
                 DynamicResetButton.Visibility = System.Windows.Visibility.Visible;
                 FixedResetButton.Visibility = System.Windows.Visibility.Collapsed;
             }
+        }
+
+        /// <summary>
+        /// Runs the command bound to the sender's Tag. A ListBox passes a copy of its selected items
+        /// (the view model casts it to IList&lt;object&gt;), a ComboBox its selected item. ComboBox
+        /// changes made by bindings (DataContext set, view model writing SelectedItem) are ignored,
+        /// so only the user's choice runs the command; otherwise the database picker would start a
+        /// reload as soon as it is bound.
+        /// </summary>
+        private void Filter_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (sender is ComboBox { IsDropDownOpen: false, IsKeyboardFocusWithin: false })
+            {
+                return;
+            }
+
+            object? parameter = sender is ListBox listBox
+                ? listBox.SelectedItems.Cast<object>().ToList()
+                : ((Selector)sender).SelectedItem;
+            ((sender as FrameworkElement)?.Tag as ICommand)?.Execute(parameter);
+        }
+
+        /// <summary>
+        /// A slider handle was released: runs the command bound to the slider's Tag. DragCompleted
+        /// bubbles up from the thumbs inside the sliders.
+        /// </summary>
+        private void Slider_DragCompleted(object sender, DragCompletedEventArgs e)
+        {
+            ((sender as FrameworkElement)?.Tag as ICommand)?.Execute(null);
         }
 
         private void FrameworkElement_OnSizeChanged(object sender, System.Windows.SizeChangedEventArgs e)
