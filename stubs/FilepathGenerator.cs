@@ -4,16 +4,13 @@ namespace Dial.FilepathGenerator.GenerationPattern.Enums
 {
     public enum SeparatorOptions
     {
-        EmptySpace,
-        Underscore
+        EmptySpace
     }
 
     public enum DynamicPatternOptions
     {
         Manufacturer,
-        ArticleNumber,
-        ArticleName,
-        LampName
+        ArticleNumber
     }
 }
 
@@ -37,19 +34,14 @@ namespace Dial.FilepathGenerator.GenerationPattern
         public List<PatternFragment> PatternOptions { get; } = new List<PatternFragment>();
 
         /// <summary>
-        /// Joins the lamp's and article's values in the pattern's order, without characters that
-        /// a file name cannot hold.
+        /// Joins the article's values in the pattern's order, without characters that a file name
+        /// cannot hold.
         /// </summary>
-        public string CreateFileName(Structure.Article article, Structure.Lamp lamp)
+        public string CreateFileName(Structure.Article article)
         {
-            var parts = PatternOptions.Select(p => p.Option switch
-            {
-                DynamicPatternOptions.Manufacturer => article.Manufacturer,
-                DynamicPatternOptions.ArticleNumber => article.Number,
-                DynamicPatternOptions.ArticleName => article.Name,
-                _ => lamp.Name
-            }).Where(p => !string.IsNullOrWhiteSpace(p));
-            var name = string.Join(Separator == SeparatorOptions.EmptySpace ? " " : "_", parts);
+            var parts = PatternOptions.Select(p => p.Option == DynamicPatternOptions.Manufacturer ? article.Manufacturer : article.Number)
+                .Where(p => !string.IsNullOrWhiteSpace(p));
+            var name = string.Join(" ", parts);
             return string.Concat(name.Split(Path.GetInvalidFileNameChars()));
         }
     }

@@ -64,13 +64,13 @@ namespace Dial.PhotometryExport.Import.Structure
                     continue;
                 }
 
-                var name = pattern.CreateFileName(article, lamp) + (type == FileType.Ies ? ".ies" : ".ldt");
+                var name = pattern.CreateFileName(article) + (type == FileType.Ies ? ".ies" : ".ldt");
                 if (files.Any(f => Path.GetFileName(f.Path) == name))
                 {
                     name = $"{Path.GetFileNameWithoutExtension(name)} {i + 1}{Path.GetExtension(name)}";
                 }
 
-                files.Add(new PhotometryFile { Path = Path.Combine(exportPath, name), Content = lamp.Photometry, RotationAngle = rotationAngle });
+                files.Add(new PhotometryFile { Path = Path.Combine(exportPath, name), Content = lamp.Photometry });
             }
 
             return files;
@@ -110,7 +110,6 @@ namespace Dial.PhotometryExport.Export
     {
         public string Path { get; set; }
         public byte[] Content { get; set; }
-        public double RotationAngle { get; set; }
     }
 
     public class PhotometryExporter

@@ -6,7 +6,6 @@ namespace Dial.PhotometrySuite.Core.Public
 {
     public enum LorReturnMode
     {
-        WithEfficacy,
         NoEfficacy
     }
 }
