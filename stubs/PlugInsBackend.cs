@@ -8,6 +8,8 @@ using Range = Dial.PlugIns.Models.Filter.Range;
 
 namespace Dial.PlugIns.Backend.ArticleSearch.Filter
 {
+    using Dial.PlugInComponents.Translations;
+
     public class FilterService
     {
         public List<Article> FilterArticles(List<Article> articles, SearchCriteria criteria)
@@ -24,7 +26,8 @@ namespace Dial.PlugIns.Backend.ArticleSearch.Filter
                    && InRange(c.InstallationLength, a.InstallationLength)
                    && InRange(c.InstallationWidth, a.InstallationWidth)
                    && InRange(c.InstallationDepth, a.InstallationDepth)
-                   && InList(c.LampType, a.LampType) && InList(c.Socket, a.Socket)
+                   && InList(c.LampType, a.LampType)
+                   && InList(c.Socket, string.IsNullOrWhiteSpace(a.Socket) ? Translations.NoSocket : a.Socket)
                    && InRange(c.TotalPower, a.TotalPower) && InRange(c.LampPower, a.LampPower)
                    && InRange(c.Efficacy, a.Efficacy) && InRange(c.TotalFlux, a.TotalFlux)
                    && InRange(c.LampFlux, a.LampFlux)
@@ -53,7 +56,7 @@ namespace Dial.PlugIns.Backend.ArticleSearch.Filter
 
         private static bool InRange(Range range, int? value)
         {
-            return range == null || (range.Min == null || value >= range.Min) && (range.Max == null || value <= range.Max);
+            return range == null || value == null || (range.Min == null || value >= range.Min) && (range.Max == null || value <= range.Max);
         }
 
         private static bool InRange(Range<double> range, double? value)

@@ -58,10 +58,11 @@ namespace Dial.PlugIns.Standard.Offline.View
         }
 
         /// <summary>
-        /// A slider handle was released: runs the command bound to the slider's Tag. DragCompleted
-        /// bubbles up from the thumbs inside the sliders.
+        /// The user set a slider: a handle or the track was released, or a key (the arrows) went
+        /// up. Runs the command bound to the slider's Tag. The preview events reach the slider
+        /// before its thumbs and track buttons handle them.
         /// </summary>
-        private void Slider_DragCompleted(object sender, DragCompletedEventArgs e)
+        private void Slider_ValueChosen(object sender, RoutedEventArgs e)
         {
             ((sender as FrameworkElement)?.Tag as ICommand)?.Execute(null);
         }

@@ -1040,6 +1040,11 @@ namespace Dial.PlugIns.Standard.Offline.ViewModel
 
         private void HideEmptyFilters()
         {
+            // A region change runs this again, so an expander hidden for the earlier region is
+            // shown first.
+            ApplicationAreaExpanderVisibility = MountingExpanderVisibility = LightDistributionExpanderVisibility =
+                ShapeAndDimensionsExpanderVisibility = SafetyExpanderVisibility = EmergencyExpanderVisibility = Visibility.Visible;
+
             // The placeholder fills one slot, so the region picker is shown only when there are at
             // least two real regions to choose from.
             RegionVisibility = GetVisibility(Regions.Count > 2);
@@ -1110,6 +1115,10 @@ namespace Dial.PlugIns.Standard.Offline.ViewModel
             {
                 EmergencyExpanderVisibility = Visibility.Collapsed;
             }
+
+            // The visibilities raise no change of their own, so one change for all properties
+            // shows them.
+            RaisePropertyChanged(string.Empty);
         }
 
         private static Visibility GetVisibility(bool shouldBeShown)
@@ -1423,18 +1432,24 @@ namespace Dial.PlugIns.Standard.Offline.ViewModel
         {
             // Automatically set lower value to minimum value of found articles
             ValueMinTotalPower = Math.Floor(_searchPossibilities.TotalPower.Min.GetValueOrDefault());
+            RaisePropertyChanged(nameof(ValueMinTotalPower));
             LowerValueTotalPower = Math.Floor(_searchPossibilities.TotalPower.Min.GetValueOrDefault());
             ValueMaxTotalPower = Math.Ceiling(_searchPossibilities.TotalPower.Max.GetValueOrDefault());
+            RaisePropertyChanged(nameof(ValueMaxTotalPower));
             UpperValueTotalPower = Math.Ceiling(_searchPossibilities.TotalPower.Max.GetValueOrDefault());
 
             ValueMinLampPower = Math.Floor(_searchPossibilities.LampPower.Min.GetValueOrDefault());
+            RaisePropertyChanged(nameof(ValueMinLampPower));
             LowerValueLampPower = Math.Floor(_searchPossibilities.LampPower.Min.GetValueOrDefault());
             ValueMaxLampPower = Math.Ceiling(_searchPossibilities.LampPower.Max.GetValueOrDefault());
+            RaisePropertyChanged(nameof(ValueMaxLampPower));
             UpperValueLampPower = Math.Ceiling(_searchPossibilities.LampPower.Max.GetValueOrDefault());
 
             ValueMinEfficacy = Math.Floor(_searchPossibilities.Efficacy.Min.GetValueOrDefault());
+            RaisePropertyChanged(nameof(ValueMinEfficacy));
             LowerValueEfficacy = Math.Floor(_searchPossibilities.Efficacy.Min.GetValueOrDefault());
             ValueMaxEfficacy = Math.Ceiling(_searchPossibilities.Efficacy.Max.GetValueOrDefault());
+            RaisePropertyChanged(nameof(ValueMaxEfficacy));
             UpperValueEfficacy = Math.Ceiling(_searchPossibilities.Efficacy.Max.GetValueOrDefault());
 
             UpdatePowerFilterHeader();
@@ -1448,13 +1463,17 @@ namespace Dial.PlugIns.Standard.Offline.ViewModel
         {
             // Automatically set lower value to minimum value of found articles
             ValueMinTotalFlux = Math.Floor(_searchPossibilities.TotalFlux.Min.GetValueOrDefault());
+            RaisePropertyChanged(nameof(ValueMinTotalFlux));
             LowerValueTotalFlux = Math.Floor(_searchPossibilities.TotalFlux.Min.GetValueOrDefault());
             ValueMaxTotalFlux = Math.Ceiling(_searchPossibilities.TotalFlux.Max.GetValueOrDefault());
+            RaisePropertyChanged(nameof(ValueMaxTotalFlux));
             UpperValueTotalFlux = Math.Ceiling(_searchPossibilities.TotalFlux.Max.GetValueOrDefault());
 
             ValueMinLampFlux = Math.Floor(_searchPossibilities.LampFlux.Min.GetValueOrDefault());
+            RaisePropertyChanged(nameof(ValueMinLampFlux));
             LowerValueLampFlux = Math.Floor(_searchPossibilities.LampFlux.Min.GetValueOrDefault());
             ValueMaxLampFlux = Math.Ceiling(_searchPossibilities.LampFlux.Max.GetValueOrDefault());
+            RaisePropertyChanged(nameof(ValueMaxLampFlux));
             UpperValueLampFlux = Math.Ceiling(_searchPossibilities.LampFlux.Max.GetValueOrDefault());
 
             UpdateLuminousFluxFilterHeader();
@@ -1474,11 +1493,14 @@ namespace Dial.PlugIns.Standard.Offline.ViewModel
             // Colour temperatures are whole numbers and are not rounded. A range of 0 to 0 means
             // the articles carry no temperature.
             ValueMinColourTemperature = _searchPossibilities.ColorTemperatures.Min.GetValueOrDefault();
+            RaisePropertyChanged(nameof(ValueMinColourTemperature));
             LowerValueColourTemperature = _searchPossibilities.ColorTemperatures.Min.GetValueOrDefault();
             ValueMaxColourTemperature = _searchPossibilities.ColorTemperatures.Max.GetValueOrDefault();
+            RaisePropertyChanged(nameof(ValueMaxColourTemperature));
             UpperValueColourTemperature = _searchPossibilities.ColorTemperatures.Max.GetValueOrDefault();
 
             ValueMaxCri = _searchPossibilities.ColorRenderingIndex;
+            RaisePropertyChanged(nameof(ValueMaxCri));
             // A CRI of 0 means no CRI filter, and the header counts CRI only when it is above 0.
             ValueCri = 0; // force set to default so search isn't triggered
 
