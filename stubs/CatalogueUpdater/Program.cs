@@ -49,7 +49,7 @@ namespace Dial.Catalogues.Updater
 
             try
             {
-                // The start arguments are the program's own path followed by each argument in quotes.
+                // The start arguments are the program's arguments, each in quotes.
                 var start = new ProcessStartInfo(catalogueExecutablePath);
                 foreach (Match argument in Regex.Matches((string)information.Element("CatalogueStartupArguments") ?? string.Empty, "\"([^\"]*)\""))
                 {

@@ -166,7 +166,7 @@ namespace Dial.PlugIns.Standard.Offline.DataAccess
             }
             catch (Exception e)
             {
-                _logger.Error(e, "Can't generate article structure.");
+                CantCreateArticleStructure(e);
             }
         }
 

@@ -90,7 +90,7 @@ internal class PdfExporter
 
     private static void ExportDemoDatasheet()
     {
-        var sfd = new SaveFileDialog {FileName = "DemoDatasheet", AddExtension = true, Filter = "PDF file (*.pdf)|*.pdf"};
+        using var sfd = new SaveFileDialog {FileName = "DemoDatasheet", AddExtension = true, Filter = "PDF file (*.pdf)|*.pdf"};
         if (sfd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
         {
             System.IO.File.WriteAllBytes(sfd.FileName, Resources.Resource.DemoDatasheet);
@@ -143,7 +143,7 @@ internal class PdfExporter
     private static string GetFileNameFromDialog(string articleName, string articleNumber, string fileFilter)
     {
         // The suggested name is number_name, e.g. "AB 12" and "Lamp: X" become "AB12_LampX".
-        var sfd = new SaveFileDialog
+        using var sfd = new SaveFileDialog
         {
             FileName = DeletePermittedCharactersFromFilename(articleNumber + "_" + articleName), AddExtension = true,
             Filter = fileFilter

@@ -152,9 +152,10 @@ namespace Dial.PlugIns.Standard.Offline.Updater;
         public void UpdateAll()
         {
             _logger.Info("starting update for all databases");
-            string[] commandLineArgs = Environment.GetCommandLineArgs();
+            // The first item is the program itself, which the updater starts by its own path.
+            string[] commandLineArgs = Environment.GetCommandLineArgs().Skip(1).ToArray();
             string commandLine = commandLineArgs.Any()
-                ? commandLineArgs.Aggregate((cur, nxt) => cur + " \"" + nxt + "\"")
+                ? commandLineArgs.Select(arg => "\"" + arg + "\"").Aggregate((cur, nxt) => cur + " " + nxt)
                 : string.Empty;
 
             string updateIndexUrl = $"https://www.catalogue-updates.example/{_manufacturerOpkName}/CatalogueUpdateInformation.bin";

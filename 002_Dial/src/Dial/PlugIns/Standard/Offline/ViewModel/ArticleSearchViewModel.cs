@@ -146,10 +146,17 @@ namespace Dial.PlugIns.Standard.Offline.ViewModel
             Filter = new FilterViewModel(_databaseAccess, _config, _searchTablePaths);
             Filter.ShowResult += async result =>
             {
-                await ShowArticles(result);
-                // The text box is cleared after filter results are shown, because those results
-                // are not a text search.
-                SearchText = "";
+                try
+                {
+                    await ShowArticles(result);
+                    // The text box is cleared after filter results are shown, because those results
+                    // are not a text search.
+                    SearchText = "";
+                }
+                catch (Exception e)
+                {
+                    _logger.Error(e, "Error while showing articles.");
+                }
             };
             Filter.ResetArticleSearch += ResetArticleSearch;
             Filter.DatabaseSelected += InvokeDatabaseSelected;
