@@ -1,4 +1,3 @@
-using Dial.PlugIns.Models.Filter;
 using Dial.PlugInComponents.Model;
 using Dial.PlugInComponents.Translations;
 using Dial.PlugIns.Backend.ArticleSearch.Filter;
@@ -1266,8 +1265,8 @@ namespace Dial.PlugIns.Standard.Offline.ViewModel
             LampPowerSelectionChangedCommand = new RelayCommand(_ => UpdatePowerFilterHeaderAndSearch());
             EfficacySelectionChangedCommand = new RelayCommand(_ => UpdatePowerFilterHeaderAndSearch());
             // Both flux sliders share one handler and one header.
-            TotalFluxSelectionChangedCommand = new RelayCommand(_ => TotalFluxSelectionChanged());
-            LampFluxSelectionChangedCommand = new RelayCommand(_ => TotalFluxSelectionChanged());
+            TotalFluxSelectionChangedCommand = new RelayCommand(_ => LuminousFluxSelectionChanged());
+            LampFluxSelectionChangedCommand = new RelayCommand(_ => LuminousFluxSelectionChanged());
             ColourTemperatureSelectionChangedCommand = new RelayCommand(_ => ColourTemperatureSelectionChanged());
             // CRI shares the colour temperature handler, because both count in the light colour
             // header.
@@ -1813,7 +1812,7 @@ namespace Dial.PlugIns.Standard.Offline.ViewModel
             Search();
         }
 
-        private void TotalFluxSelectionChanged()
+        private void LuminousFluxSelectionChanged()
         {
             UpdateLuminousFluxFilterHeader();
             Search();
