@@ -75,9 +75,7 @@ internal class PdfExporter
 
                     // UseShellExecute must be true for a document path to open in its associated
                     // viewer. Without it, Process.Start tries to run the PDF as an executable.
-                    var pro = new System.Diagnostics.ProcessStartInfo {FileName = filename, UseShellExecute = true};
-
-                    System.Diagnostics.Process.Start(pro);
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo {FileName = filename, UseShellExecute = true});
                 }
                 catch (Exception e)
                 {
@@ -95,9 +93,7 @@ internal class PdfExporter
         {
             System.IO.File.WriteAllBytes(sfd.FileName, Resources.Resource.DemoDatasheet);
 
-            var pro = new System.Diagnostics.ProcessStartInfo(sfd.FileName) {UseShellExecute = true};
-
-            System.Diagnostics.Process.Start(pro);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(sfd.FileName) {UseShellExecute = true});
         }
     }
 
@@ -145,7 +141,7 @@ internal class PdfExporter
         // The suggested name is number_name, e.g. "AB 12" and "Lamp: X" become "AB12_LampX".
         using var sfd = new SaveFileDialog
         {
-            FileName = DeletePermittedCharactersFromFilename(articleNumber + "_" + articleName), AddExtension = true,
+            FileName = DeleteInvalidCharactersFromFilename(articleNumber + "_" + articleName), AddExtension = true,
             Filter = fileFilter
         };
 
@@ -160,7 +156,7 @@ internal class PdfExporter
     /// <summary>
     /// Removes &lt; &gt; : " / \ | ? * and spaces. All other characters are kept.
     /// </summary>
-    private static string DeletePermittedCharactersFromFilename(string filename)
+    private static string DeleteInvalidCharactersFromFilename(string filename)
     {
         filename = filename.Replace("<", "");
         filename = filename.Replace(">", "");
