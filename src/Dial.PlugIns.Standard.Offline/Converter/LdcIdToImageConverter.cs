@@ -73,7 +73,7 @@ namespace Dial.PlugIns.Standard.Offline.Converter
                 var ldc = Charts.CreatePolarLdcChart(parser.Parse(stream), settings);
 
                 var pngFromLdc = _gfxFactory.SaveToByteArray(ldc.Create(GfxFormat.PNG));
-                return (ImageSource) _converter.ConvertFrom(pngFromLdc);
+                return _converter.ConvertFrom(pngFromLdc);
             }
             catch (Exception)
             {

@@ -30,7 +30,7 @@ namespace Dial.PlugIns.Standard.Offline.Converter
                         return null;
                     }
 
-                    return (ImageSource) _converter.ConvertFrom(pictureFile.BinaryContent);
+                    return _converter.ConvertFrom(pictureFile.BinaryContent);
                 }
 
                 return null;
