@@ -175,7 +175,7 @@ namespace Dial.PlugIns.Standard.Offline.Updater;
                 catalogueExecutablePath = Process.GetCurrentProcess().MainModule?.FileName;
             }
 
-            var xmlUpdater = new UpdateXmlBuilder(new UpdateInformation()
+            var updateXmlBuilder = new UpdateXmlBuilder(new UpdateInformation()
             {
                 CatalogueExecutablePath = catalogueExecutablePath,
                 CatalogueStartupArguments = commandLine,
@@ -185,9 +185,9 @@ namespace Dial.PlugIns.Standard.Offline.Updater;
             });
                 
             string xmlFilename = Path.Combine(Path.GetTempPath(), _manufacturerOpkName + "_UpdateInfo.xml");
-            xmlUpdater.Create(xmlFilename);
+            updateXmlBuilder.Create(xmlFilename);
 
-            var processStart = new Process
+            var updaterProcess = new Process
             {
                 StartInfo = new ProcessStartInfo(
                     _updaterPath,
@@ -196,8 +196,8 @@ namespace Dial.PlugIns.Standard.Offline.Updater;
                 EnableRaisingEvents = true
             };
 
-            processStart.Exited += (_, _) => { System.IO.File.Delete(xmlFilename); };
+            updaterProcess.Exited += (_, _) => { System.IO.File.Delete(xmlFilename); };
 
-            processStart.Start();
+            updaterProcess.Start();
         }
     }
